@@ -1,0 +1,43 @@
+using System;
+using System.Windows.Forms;
+
+/// <summary>
+/// NativeWindow を実装する MyNativeWindow クラス。
+/// </summary>
+public class MyNativeWindow : NativeWindow
+{
+	public MyNativeWindow(IntPtr parent)
+	{
+		CreateParams cp = new CreateParams();
+		cp.Caption = null;
+		cp.ClassName = null;
+		cp.X = 0;
+		cp.Y = 0;
+		cp.Height = 0;
+		cp.Width = 0;
+		cp.Parent = parent;
+		// The style is WS_CHILD with zero size, so the window stays hidden and is destroyed along
+		// with its parent.
+		cp.Style = 0x40000000;
+
+		this.CreateHandle(cp);
+	}
+
+	protected override void WndProc(ref Message m)
+	{
+		switch (m.Msg)
+		{
+			// Any close or destroy message, including the parent's teardown reaching this child,
+			// ends the application.
+			case 0x0002: // WM_DESTROY
+			case 0x0010: // WM_CLOSE
+			case 0x0012: // WM_QUIT
+			case 0x0082: // WM_NCDESTROY
+				Application.Exit();
+				break;
+		}
+		
+		// Default handling still runs after Exit so the handle is released normally.
+		base.WndProc (ref m);
+	}
+}
