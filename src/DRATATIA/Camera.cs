@@ -24,6 +24,25 @@ namespace DRATATIA
 			reset();
 		}
 
+		/// <summary>
+		/// The starting view, for balls of radius 1000 on a floor reaching 10000 each way; z_far
+		/// reaches past the corners of the background cube drawn 50000 units around the eye.
+		/// </summary>
+		public void reset()
+		{
+			gakaku = 45f;
+			z_near = 100f;
+			z_far = 100000f;
+			position = new Vector3(0f, 1000f, 0f);
+			distance = 5000f;
+			// 0x0c00 is about 17 degrees: the camera looks down on the floor.
+			rx = 0x0c00;
+			ry = 0;
+			world = Matrix.Identity;
+			view = Matrix.Identity;
+			pers = Matrix.Identity;
+		}
+
 		public Matrix get_matrix()
 		{
 			Matrix T1 = Matrix.Translation(position);

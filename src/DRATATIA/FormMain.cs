@@ -511,6 +511,77 @@ namespace DRATATIA
 			}
 		}
 
+		/// <summary>
+		/// One frame of the screensaver: the balls move, the camera follows their centre, and the
+		/// scene is drawn as FormOptions draws its preview.
+		/// </summary>
+		public void Render()
+		{
+			if (device == null)
+			{
+				return;
+			}
+
+			try
+			{
+				// 経過時間を測る（最初のフレームは0）
+				int t_new = Environment.TickCount;
+				int t = (last_tick < 0) ? 0 : (t_new - last_tick);
+				last_tick = t_new;
+
+				// 床画像の自動リロード（周期は分）
+				if (cfg.reload_enable && t_new - last_image_tick >= cfg.reload_cycle * 60000)
+				{
+					last_image_tick = t_new;
+					scene.LoadFloorImage(device
+						, cfg.use_desktop ? null : cfg.floor_image
+						, desktop
+					);
+				}
+
+				// カメラは４つの玉の中心へ寄っていく
+				Vector3 center = new Vector3();
+				for (int i = 0; i < 4; ++i)
+				{
+					center += scene.GetBallPosition(i) * 0.25f;
+				}
+				camera.position = camera.position * 0.8f + center * 0.2f;
+
+				// カメラの移動
+				camera.ry += t * 0x10000 / 1000 / 60;
+
+				// カメラの距離（30秒周期で4000～6000）
+				distance_cnt += t * 0x10000 / 1000 / 30;
+				camera.distance = (float)(5000 + 1000 * Math.Sin((distance_cnt & 0xFFFF) * 2 * Math.PI / 0x10000));
+
+				// プロジェクション行列の設定
+				camera.pers = Matrix.PerspectiveFovLH(
+					camera.gakaku * (float)Math.PI / 180.0f,
+					(float)ClientSize.Width / (float)ClientSize.Height,
+					camera.z_near,
+					camera.z_far);
+				device.Transform.Projection = camera.pers;
+
+				// カメラの行列を計算
+				Matrix matrix = camera.get_matrix();
+				Matrix view_matrix = Matrix.Invert(matrix);
+
+				// 玉を動かす
+				scene.Update(t, matrix);
+
+				FormOptions.DrawFrame(device, camera, scene, filter, back_frame_buffer, back_depth_surface, view_matrix,
+					cfg.floor_reflect, cfg.antialias_enable, cfg.bloom_filter_enable);
+			}
+			catch (DirectXException e)
+			{
+				// デバイス紛失
+				if (!InitializeGraphics())
+				{
+					Environment.Exit(e.ErrorCode);
+				}
+			}
+		}
+
 		private void FormMain_KeyDown(object sender, KeyEventArgs e)
 		{
 			//スクリーンセイバー終了

@@ -119,6 +119,36 @@ namespace DRATATIA
 		private int drag_index;
 		private System.Drawing.Point drag_pos;
 
+		public FormOptions()
+		{
+			InitializeComponent();
+
+			GemControlList = new GemControl[] {
+				gemControlGem1, gemControlGem2, gemControlGem3, gemControlGem4};
+			// Face order PosX, NegX, PosY, NegY, PosZ, NegZ: the controls' Tag numbers index these.
+			SixImageTextBoxList = new TextBox[] {
+				textBoxPosX, textBoxNegX, textBoxPosY, textBoxNegY, textBoxPosZ, textBoxNegZ};
+			SixImagePictureBoxList = new PictureBox[] {
+				pictureBoxPosX, pictureBoxNegX, pictureBoxPosY, pictureBoxNegY, pictureBoxPosZ, pictureBoxNegZ};
+			SixImageLabelList = new Label[] {
+				labelPosX, labelNegX, labelPosY, labelNegY, labelPosZ, labelNegZ};
+			SixImageNameList = new string[6];
+			for(int i = 0; i < 6; i++)
+			{
+				SixImageNameList[i] = SixImageLabelList[i].Text;
+			}
+
+			presentParams = new Microsoft.DirectX.Direct3D.PresentParameters();
+			scene = new Scene();
+			filter = new Filter();
+			camera = new Camera();
+			drag_index = -1;	// ドラッグ無し
+
+			// デスクトップ画像（床画像のデスクトップタブ）
+			desktop = CPP.screen_capture();
+			pictureBoxDesktop.Image = desktop;
+		}
+
 		protected override void Dispose( bool disposing )
 		{
 			if( disposing )
@@ -1506,79 +1536,8 @@ namespace DRATATIA
 						gc.trackBarRefractIndex.Value * 0.1f);
 				}
 
-				// シーンの描画
-				device.BeginScene();
-
-				// The normal view is set first for the background cube map, which is drawn
-				// straight to the device back buffer before switching to the offscreen target.
-				device.Transform.View = camera.view = view_matrix;
-
-				// 背景
-				scene.cull_flip = false;
-				scene.DrawCubeMap(device);
-
-				// 元画面保存
-				Surface back_buffer = device.GetRenderTarget(0);
-				Surface frame_buffer = back_frame_buffer.GetSurfaceLevel(0);
-				// Everything after the background is drawn into back_frame_buffer so the blur and
-				// bloom filters can read it as a texture.
-				device.SetRenderTarget(0, frame_buffer);	//レンダーターゲット
-				device.DepthStencilSurface = back_depth_surface;
-
-				// The mirrored pass must come first: it clears colour and depth, then draws the
-				// balls flipped in Y below the floor, and the normal pass later draws over it.
-				if(checkBoxFloorReflect.Checked)
-				{
-					// 作画する他のオブジェクトとの整合性をとるために床に映る他の物体の描画を
-					// 先に行う。
-					device.Transform.View = camera.view = Matrix.Scaling(1, -1, 1) * view_matrix;
-					device.Clear(
-						Microsoft.DirectX.Direct3D.ClearFlags.Target
-						| Microsoft.DirectX.Direct3D.ClearFlags.ZBuffer,
-						0, 1.0f, 0);
-					// Scaling Y by -1 reverses triangle winding, so culling is flipped for the
-					// mirrored pass to keep front faces visible.
-					scene.cull_flip = true;
-					// ボール（床に映る物）
-					scene.Draw(device);
-				}
-				device.Transform.View = camera.view = view_matrix;
-				// Only depth is cleared here so the reflected image stays in the colour buffer and
-				// the real balls are depth-tested fresh.
-				device.Clear(
-					Microsoft.DirectX.Direct3D.ClearFlags.ZBuffer,
-					0, 1.0f, 0);
-				scene.cull_flip = false;
-				// ボール
-				scene.Draw(device);
-				// 直前の画面に戻す
-				device.SetRenderTarget(0, back_buffer);
-				// The original render target is restored and the depth surface detached before the
-				// filters draw to the back buffer; the surfaces fetched this frame are released
-				// each time.
-				device.DepthStencilSurface = null;
-				frame_buffer.Dispose();
-				back_buffer.Dispose();
-
-				// アンチエイリアス
-				if(checkBoxAntiAliasEnable.Checked)
-				{
-					filter.DrawBlur(device, back_frame_buffer);
-				}
-				// ブルーム
-				if(checkBoxBloomFilterEnable.Checked)
-				{
-					filter.DrawBloom(device, back_frame_buffer, false);
-				}
-
-				// 結果をバックバッファへ転送
-				Filter.DrawBuffer(device, null, back_frame_buffer, -1);
-					
-				// シーンの終了
-				device.EndScene();
-
-				// 画面の表示
-				device.Present();
+				DrawFrame(device, camera, scene, filter, back_frame_buffer, back_depth_surface, view_matrix,
+					checkBoxFloorReflect.Checked, checkBoxAntiAliasEnable.Checked, checkBoxBloomFilterEnable.Checked);
 
 			} 
 			catch(Microsoft.DirectX.DirectXException e) {
@@ -1589,6 +1548,86 @@ namespace DRATATIA
 					System.Environment.Exit(e.ErrorCode);
 				}
 			}
+		}
+
+		// 一枚の画面の描画（設定画面のプレビューとスクリーンセーバーで共通）
+		internal static void DrawFrame(Device device, Camera camera, Scene scene, Filter filter,
+			Texture back_frame_buffer, Surface back_depth_surface, Matrix view_matrix,
+			bool floor_reflect, bool antialias, bool bloom)
+		{
+			// シーンの描画
+			device.BeginScene();
+
+			// The normal view is set first for the background cube map, which is drawn
+			// straight to the device back buffer before switching to the offscreen target.
+			device.Transform.View = camera.view = view_matrix;
+
+			// 背景
+			scene.cull_flip = false;
+			scene.DrawCubeMap(device);
+
+			// 元画面保存
+			Surface back_buffer = device.GetRenderTarget(0);
+			Surface frame_buffer = back_frame_buffer.GetSurfaceLevel(0);
+			// Everything after the background is drawn into back_frame_buffer so the blur and
+			// bloom filters can read it as a texture.
+			device.SetRenderTarget(0, frame_buffer);	//レンダーターゲット
+			device.DepthStencilSurface = back_depth_surface;
+
+			// The mirrored pass must come first: it clears colour and depth, then draws the
+			// balls flipped in Y below the floor, and the normal pass later draws over it.
+			if(floor_reflect)
+			{
+				// 作画する他のオブジェクトとの整合性をとるために床に映る他の物体の描画を
+				// 先に行う。
+				device.Transform.View = camera.view = Matrix.Scaling(1, -1, 1) * view_matrix;
+				device.Clear(
+					Microsoft.DirectX.Direct3D.ClearFlags.Target
+					| Microsoft.DirectX.Direct3D.ClearFlags.ZBuffer,
+					0, 1.0f, 0);
+				// Scaling Y by -1 reverses triangle winding, so culling is flipped for the
+				// mirrored pass to keep front faces visible.
+				scene.cull_flip = true;
+				// ボール（床に映る物）
+				scene.Draw(device);
+			}
+			device.Transform.View = camera.view = view_matrix;
+			// Only depth is cleared here so the reflected image stays in the colour buffer and
+			// the real balls are depth-tested fresh.
+			device.Clear(
+				Microsoft.DirectX.Direct3D.ClearFlags.ZBuffer,
+				0, 1.0f, 0);
+			scene.cull_flip = false;
+			// ボール
+			scene.Draw(device);
+			// 直前の画面に戻す
+			device.SetRenderTarget(0, back_buffer);
+			// The original render target is restored and the depth surface detached before the
+			// filters draw to the back buffer; the surfaces fetched this frame are released
+			// each time.
+			device.DepthStencilSurface = null;
+			frame_buffer.Dispose();
+			back_buffer.Dispose();
+
+			// アンチエイリアス
+			if(antialias)
+			{
+				filter.DrawBlur(device, back_frame_buffer);
+			}
+			// ブルーム
+			if(bloom)
+			{
+				filter.DrawBloom(device, back_frame_buffer, false);
+			}
+
+			// 結果をバックバッファへ転送
+			Filter.DrawBuffer(device, null, back_frame_buffer, -1);
+				
+			// シーンの終了
+			device.EndScene();
+
+			// 画面の表示
+			device.Present();
 		}
 
 		// 画面を設定
@@ -2060,6 +2099,13 @@ namespace DRATATIA
 			gc.trackBarReflect.Value = limit((int)Math.Round((double)(preset.reflect * 100)),0,100);
 			gc.trackBarRefract.Value = limit((int)Math.Round((double)(preset.refract * 100)),0,100);
 			gc.trackBarRefractIndex.Value = limit((int)Math.Round((double)(preset.refract_index * 10)),10,30);
+		}
+
+		private void SixImage_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
+		{
+			// The pressed face and point, from which SixImage_MouseMove starts a drag.
+			drag_index = int.Parse((string)((PictureBox)sender).Tag);
+			drag_pos = new Point(e.X, e.Y);
 		}
 
 		private void SixImage_MouseMove(object sender, System.Windows.Forms.MouseEventArgs e)

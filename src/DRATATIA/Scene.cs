@@ -4,7 +4,6 @@ using System.Windows.Forms;
 
 using System.IO;
 using System.Drawing;
-using System.Drawing.Drawing2D;
 
 using System.Reflection;
 using System.Resources;
@@ -190,6 +189,14 @@ namespace DRATATIA
             cs.Close();
             ms.Close();
 
+            return ret;
+        }
+
+        // The bytes cut, or padded with zeros, to size.
+        private static byte[] ResizeBytesArray(byte[] bytes, int size)
+        {
+            byte[] ret = new byte[size];
+            Array.Copy(bytes, ret, Math.Min(bytes.Length, size));
             return ret;
         }
 
@@ -757,6 +764,99 @@ namespace DRATATIA
                 UpdateBalls(iv);                          // 玉の位置を更新
                 rest_tick -= target_cycle;
             }
+        }
+
+        private const float friction = 0.998f;  // speed kept after each 5 ms step
+        private const float stop_speed = 1f;    // a ball slower than this (per step) has nearly stopped
+        private const int stop_wait = 400;      // steps all the balls stay stopped before they are pushed
+
+        // One 5 ms step of the balls rolling on the floor; iv is the camera's matrix.
+        private void UpdateBalls(Matrix iv)
+        {
+            bool moving = false;
+            foreach (Ball b in balls)
+            {
+                b.velocity = (b.velocity + b.accel) * friction;
+                b.accel = new Vector3();
+                b.position += b.velocity;
+                b.position.Y = b.radius;
+                if (b.velocity.Length() >= stop_speed) moving = true;
+            }
+
+            // Two balls that touch are pushed apart and exchange their speed along the line
+            // between their centres.
+            for (int i = 0; i < balls.Length; i++)
+            {
+                for (int j = i + 1; j < balls.Length; j++)
+                {
+                    Ball a = balls[i], c = balls[j];
+                    Vector3 d = c.position - a.position;
+                    float len = d.Length();
+                    float overlap = a.radius + c.radius - len;
+                    if (overlap <= 0f || len == 0f) continue;
+                    Vector3 n = d * (1f / len);
+                    a.position -= n * (overlap / 2);
+                    c.position += n * (overlap / 2);
+                    float speed = Vector3.Dot(a.velocity - c.velocity, n);
+                    if (speed > 0f)
+                    {
+                        a.velocity -= n * speed;
+                        c.velocity += n * speed;
+                        OnPlaySound(0, SoundVolume(speed));
+                    }
+                }
+            }
+
+            float ex = base_edge * edge_rate_x;
+            float ez = base_edge * edge_rate_z;
+            foreach (Ball b in balls)
+            {
+                Bounce(ref b.position.X, ref b.velocity.X, ex - b.radius);
+                Bounce(ref b.position.Z, ref b.velocity.Z, ez - b.radius);
+            }
+
+            if (moving)
+            {
+                stop_time = 0;
+                return;
+            }
+            if (++stop_time < stop_wait) return;
+            stop_time = 0;
+            // Push the balls toward points on the floor in front of the camera, where they are seen.
+            Vector3 eye = new Vector3(iv.M41, 0f, iv.M43);
+            Vector3 front = Vector3.Normalize(new Vector3(iv.M31, 0f, iv.M33));
+            Vector3 center = eye + front * 5000f;
+            foreach (Ball b in balls)
+            {
+                Vector3 target = new Vector3(
+                    Clamp(center.X + (float)(random.NextDouble() * 2 - 1) * 3000f, ex - b.radius),
+                    b.radius,
+                    Clamp(center.Z + (float)(random.NextDouble() * 2 - 1) * 3000f, ez - b.radius));
+                b.AddAccel(target, 10f + (float)random.NextDouble() * 30f);
+            }
+        }
+
+        // Keeps a ball's centre within edge of the floor's middle; one moving out is turned back.
+        private void Bounce(ref float p, ref float v, float edge)
+        {
+            if (p >= -edge && p <= edge) return;
+            p = Clamp(p, edge);
+            if (p * v > 0f)
+            {
+                v = -v;
+                OnPlaySound(1, SoundVolume(Math.Abs(v)));
+            }
+        }
+
+        private static float Clamp(float p, float edge)
+        {
+            return Math.Max(-edge, Math.Min(edge, p));
+        }
+
+        // 0 to 100, growing with the impact speed.
+        private static int SoundVolume(float speed)
+        {
+            return Math.Min(100, (int)(speed * 100f / 40f));
         }
 
         public void DrawCubeMap(Device device)
