@@ -49,6 +49,7 @@ namespace DRATATIA
 		int start_x;
 		int start_y;
 		bool active = false;
+		bool exiting = false;
 
 		public FormMain()
 		{
@@ -158,8 +159,11 @@ namespace DRATATIA
 			//
 			// ウィンドウの破棄・終了メッセージでアプリケーションを終了させる
 			//
-			if (m.Msg == 0x0082 || m.Msg == 0x0010 || m.Msg == 0x0012 || m.Msg == 0x0002)	//WM_NCDESTROY || WM_CLOSE || WM_QUIT || WM_DESTROY
+			// Mono's Application.Exit closes each form with WM_CLOSE, which arrives here again: from
+			// then on the default handling closes the window.
+			if ((m.Msg == 0x0082 || m.Msg == 0x0010 || m.Msg == 0x0012 || m.Msg == 0x0002) && !exiting)	//WM_NCDESTROY || WM_CLOSE || WM_QUIT || WM_DESTROY
 			{
+				exiting = true;
 				System.Windows.Forms.Application.Exit();
 				return;
 			}
