@@ -9,7 +9,8 @@ public class MyNativeWindow : NativeWindow
 	public MyNativeWindow(IntPtr parent)
 	{
 		CreateParams cp = new CreateParams();
-		cp.Caption = null;
+		// Empty rather than null: Mono's X11 driver cannot set a null window title.
+		cp.Caption = "";
 		cp.ClassName = null;
 		cp.X = 0;
 		cp.Y = 0;
