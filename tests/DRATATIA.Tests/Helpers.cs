@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using Microsoft.DirectX;
 using Microsoft.DirectX.Direct3D;
@@ -34,6 +35,21 @@ namespace DRATATIA.Tests
 			} catch (TargetInvocationException e) {
 				throw e.InnerException;
 			}
+		}
+	}
+
+	static class Loop
+	{
+		/// <summary>A message loop of its own, which no other test's Application.Exit has told to quit.</summary>
+		public static void OnThreadOfItsOwn(Action run)
+		{
+			Exception failure = null;
+			Thread ui = new Thread(() => {
+				try { run(); } catch (Exception e) { failure = e; }
+			});
+			ui.Start();
+			ui.Join();
+			if (failure != null) throw failure;
 		}
 	}
 

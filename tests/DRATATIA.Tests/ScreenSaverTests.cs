@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
-using System.Threading;
 using System.Windows.Forms;
 using Microsoft.DirectX;
 using Xunit;
@@ -83,40 +82,30 @@ namespace DRATATIA.Tests
 		[Fact]
 		public void PreviewDrawsIntoThePaneUntilThePaneIsDestroyed()
 		{
-			// a message loop of its own, which no other test's Application.Exit has told to quit
-			Exception failure = null;
-			Thread ui = new Thread(() => {
-				try { Preview(); } catch (Exception e) { failure = e; }
+			Loop.OnThreadOfItsOwn(() => {
+				Form host = new Form();
+				Panel pane = new Panel();
+				host.Controls.Add(pane);
+				host.Show();
+				FormMain preview = new FormMain(pane.Handle);
+				Assert.NotNull(Private.Get<Bitmap>(preview, "preview_image"));
+				Private.Call(preview, "timer1_Tick", preview, EventArgs.Empty);
+
+				bool destroyed = false;
+				Timer close = new Timer();
+				close.Interval = 300;
+				close.Tick += delegate { close.Stop(); host.Dispose(); destroyed = true; };
+				close.Start();
+				Timer failsafe = new Timer();
+				failsafe.Interval = 10000;
+				failsafe.Tick += delegate { failsafe.Stop(); Application.ExitThread(); };
+				failsafe.Start();
+				Stopwatch run = Stopwatch.StartNew();
+				Application.Run(preview);
+				failsafe.Stop();
+				Assert.True(destroyed);
+				Assert.InRange(run.ElapsedMilliseconds, 0, 9000);
 			});
-			ui.Start();
-			ui.Join();
-			if (failure != null) throw failure;
-		}
-
-		static void Preview()
-		{
-			Form host = new Form();
-			Panel pane = new Panel();
-			host.Controls.Add(pane);
-			host.Show();
-			FormMain preview = new FormMain(pane.Handle);
-			Assert.NotNull(Private.Get<Bitmap>(preview, "preview_image"));
-			Private.Call(preview, "timer1_Tick", preview, EventArgs.Empty);
-
-			bool destroyed = false;
-			System.Windows.Forms.Timer close = new System.Windows.Forms.Timer();
-			close.Interval = 300;
-			close.Tick += delegate { close.Stop(); host.Dispose(); destroyed = true; };
-			close.Start();
-			System.Windows.Forms.Timer failsafe = new System.Windows.Forms.Timer();
-			failsafe.Interval = 10000;
-			failsafe.Tick += delegate { failsafe.Stop(); Application.ExitThread(); };
-			failsafe.Start();
-			Stopwatch run = Stopwatch.StartNew();
-			Application.Run(preview);
-			failsafe.Stop();
-			Assert.True(destroyed);
-			Assert.InRange(run.ElapsedMilliseconds, 0, 9000);
 		}
 	}
 }
