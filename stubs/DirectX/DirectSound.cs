@@ -6,7 +6,7 @@ using System.Windows.Forms;
 
 namespace Microsoft.DirectX.DirectSound
 {
-	public enum CooperativeLevel { Normal, Priority }
+	public enum CooperativeLevel { Priority }
 	public enum BufferPlayFlags { Default }
 
 	public class Device
