@@ -29,17 +29,20 @@ namespace Microsoft.DirectX.Direct3D
 
 		public static Texture FromFile(Device device, string srcFile)
 		{
-			using (Bitmap b = Read(srcFile)[0])
-			{
-				return FromFile(device, srcFile, b.Width, b.Height, 1, Usage.None, Format.A8R8G8B8, Pool.Managed, Filter.Box, Filter.Box, 0);
-			}
+			return FromFile(device, srcFile, 0, 0, 1, Usage.None, Format.A8R8G8B8, Pool.Managed, Filter.Box, Filter.Box, 0);
 		}
 
+		/// <summary>A width and height of 0 take the image's own size.</summary>
 		public static Texture FromFile(Device device, string srcFile, int width, int height, int mipLevels, Usage usage,
 			Format format, Pool pool, Filter filter, Filter mipFilter, int colorKey)
 		{
-			Texture t = new Texture(device, width, height, mipLevels, usage, format, pool);
 			Bitmap[] faces = Read(srcFile);
+			if (width == 0)
+			{
+				width = faces[0].Width;
+				height = faces[0].Height;
+			}
+			Texture t = new Texture(device, width, height, mipLevels, usage, format, pool);
 			t.faces[0][0].Fill(faces[0]);
 			foreach (Bitmap b in faces) b.Dispose();
 			t.GenerateMipSubLevels();
@@ -48,10 +51,10 @@ namespace Microsoft.DirectX.Direct3D
 
 		public static CubeTexture FromCubeFile(Device device, string srcFile)
 		{
-			return FromCubeFile(device, srcFile, ImageInformationFromFile(srcFile).Width, 1, Usage.None,
-				Format.A8R8G8B8, Pool.Managed, Filter.Box, Filter.Box, 0);
+			return FromCubeFile(device, srcFile, 0, 1, Usage.None, Format.A8R8G8B8, Pool.Managed, Filter.Box, Filter.Box, 0);
 		}
 
+		/// <summary>A size of 0 takes the faces' own size.</summary>
 		public static CubeTexture FromCubeFile(Device device, string srcFile, int size, int mipLevels, Usage usage,
 			Format format, Pool pool, Filter filter, Filter mipFilter, int colorKey)
 		{
@@ -60,7 +63,7 @@ namespace Microsoft.DirectX.Direct3D
 			{
 				throw new DirectXException(srcFile + " is not a cube map");
 			}
-			CubeTexture t = new CubeTexture(device, size, mipLevels, usage, format, pool);
+			CubeTexture t = new CubeTexture(device, size == 0 ? faces[0].Width : size, mipLevels, usage, format, pool);
 			for (int f = 0; f < 6; f++)
 			{
 				t.faces[f][0].Fill(faces[f]);
