@@ -60,18 +60,20 @@ namespace DRATATIA
 		public void write() {
 			try {
 				XmlSerializer s = new XmlSerializer(typeof(Config));
-				FileStream w = new FileStream(get_config_name(), FileMode.Create, FileAccess.Write);
-				s.Serialize(w, this);
-				w.Close();
-			} catch (Exception) { }
+				using (FileStream w = new FileStream(get_config_name(), FileMode.Create, FileAccess.Write)) {
+					s.Serialize(w, this);
+				}
+			} catch (Exception e) {
+				System.Windows.Forms.MessageBox.Show(e.Message, "設定を保存できませんでした。");
+			}
 		}
 		public static Config read() {
 			Config c = null;
 			try {
 				XmlSerializer s = new XmlSerializer(typeof(Config));
-				FileStream r = new FileStream(get_config_name(), FileMode.Open, FileAccess.Read);
-				c = (Config)s.Deserialize(r);
-				r.Close();
+				using (FileStream r = new FileStream(get_config_name(), FileMode.Open, FileAccess.Read)) {
+					c = (Config)s.Deserialize(r);
+				}
 			} catch (Exception) { }
 			if (c == null) c = new Config();
 			return c;

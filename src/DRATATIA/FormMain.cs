@@ -147,8 +147,12 @@ namespace DRATATIA
 				return;
 			}
 
-			pg = Graphics.FromHwnd( parentWindow );
 			// The graphics and bitmap are rebuilt for the current host window size on each resize.
+			if( pg!=null )
+				pg.Dispose();
+			if( preview_image!=null )
+				preview_image.Dispose();
+			pg = Graphics.FromHwnd( parentWindow );
 			preview_image = new Bitmap(GetType(), "preview.bmp");
 			
 			base.OnResize(ea);
@@ -396,6 +400,7 @@ namespace DRATATIA
 				presentParams.Windowed = true;
 				presentParams.SwapEffect = SwapEffect.Discard;
 
+				if (device != null) device.Dispose();
 				device = new Microsoft.DirectX.Direct3D.Device(0, DeviceType.Hardware, this, CreateFlags.SoftwareVertexProcessing, presentParams);
 
 				// The form's default depth surface is dropped; OnResetDevice creates its own depth

@@ -1377,6 +1377,7 @@ namespace DRATATIA
 				presentParams.SwapEffect = Microsoft.DirectX.Direct3D.SwapEffect.Discard;
 
 				// デバイスの作成
+				if(device != null) device.Dispose();
 				device = new Device(
 					0, 
 					Microsoft.DirectX.Direct3D.DeviceType.Hardware, pictureBoxPreview,
@@ -1441,9 +1442,9 @@ namespace DRATATIA
 							binfo.diffuse.GetColor(), 
 							binfo.specular.GetColor(),
 							limit((int)Math.Round((double)binfo.specular_power),1,100), 
-							limit((int)Math.Round((double)(binfo.reflect * 100)),0,100), 
-							limit((int)Math.Round((double)(binfo.refract * 100)),0,100),
-							limit((int)Math.Round((double)(binfo.refract_index * 10)),10,30));
+							limit((int)Math.Round((double)(binfo.reflect * 100)),0,100) * 0.01f, 
+							limit((int)Math.Round((double)(binfo.refract * 100)),0,100) * 0.01f,
+							limit((int)Math.Round((double)(binfo.refract_index * 10)),10,30) * 0.1f);
 					}
 					scene.LoadFloorImage(device, 
 						(tabControlFloorImage.SelectedIndex == 1) ?
@@ -1558,8 +1559,8 @@ namespace DRATATIA
 			// シーンの描画
 			device.BeginScene();
 
-			// The normal view is set first for the background cube map, which is drawn
-			// straight to the device back buffer before switching to the offscreen target.
+			// The normal view is set first: DrawCubeMap takes the camera position from it while it
+			// renders each ball's reflection cube map, then puts back the render target.
 			device.Transform.View = camera.view = view_matrix;
 
 			// 背景
@@ -2031,6 +2032,10 @@ namespace DRATATIA
 			int index = int.Parse((string)tb.Tag);
 			toolTip1.SetToolTip(SixImagePictureBoxList[index],
 				SixImageTextBoxList[index].Text);
+			if(SixImagePictureBoxList[index].Image != null)
+			{
+				SixImagePictureBoxList[index].Image.Dispose();
+			}
 			// とりあえず画像を初期化しておく
 			SixImagePictureBoxList[index].Image = null;
 			SixImageLabelList[index].Visible = true;

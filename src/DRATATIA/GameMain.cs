@@ -49,6 +49,7 @@ namespace DRATATIA
 			// Both device contexts must be released before the bitmap is used; an HDC left held
 			// from GetHdc keeps the Graphics locked.
 			g.ReleaseHdc(hImageDC);
+			g.Dispose();
 			USER32.ReleaseDC(hDesktop, hScreenDC);
 			return bmp;
 		}

@@ -432,10 +432,12 @@ namespace DRATATIA
                     }
                     catch
                     {
-                        Bitmap b = new Bitmap(fn);
-                        checker_color = LoadFloorImageFromBitmap(device, b);
-                        tex_x = b.Width;
-                        tex_y = b.Height;
+                        using (Bitmap b = new Bitmap(fn))
+                        {
+                            checker_color = LoadFloorImageFromBitmap(device, b);
+                            tex_x = b.Width;
+                            tex_y = b.Height;
+                        }
                     }
                     if (checker_color == null)
                     {
