@@ -1673,7 +1673,7 @@ namespace DRATATIA
 				Microsoft.DirectX.Direct3D.ImageInformation info;
 				try {
 					info = Microsoft.DirectX.Direct3D.TextureLoader.ImageInformationFromFile(fn);
-					if(info.ResourceType != Microsoft.DirectX.Direct3D.ResourceType.Texture)
+					if(info.ResourceType != Microsoft.DirectX.Direct3D.ResourceType.Textures)
 						return null;	// 二次元テクスチャでない
 				} catch {
 					return null;	// 画像ファイルではない

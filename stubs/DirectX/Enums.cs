@@ -13,8 +13,7 @@ namespace Microsoft.DirectX.Direct3D
 	public enum DepthFormat { D24S8 }
 	public enum MultiSampleType { None }
 	[Flags] public enum ClearFlags { Target = 1, ZBuffer = 2 }
-	/// <summary>Texture and Textures both name a 2D image.</summary>
-	public enum ResourceType { Textures = 3, Texture = Textures, CubeTexture = 5 }
+	public enum ResourceType { Textures = 3, CubeTexture = 5 }
 	public enum CubeMapFace { PositiveX, NegativeX, PositiveY, NegativeY, PositiveZ, NegativeZ }
 	public enum ShaderFlags { None }
 	public enum DeclarationType { Float2, Float3, Unused }
