@@ -19,7 +19,7 @@ public class MyNativeWindow : NativeWindow
 		cp.Parent = parent;
 		// The style is WS_CHILD with zero size, so the window stays hidden and is destroyed along
 		// with its parent.
-		cp.Style = 0x40000000;
+		cp.Style = WM_MESSAGE.WS_CHILD;
 
 		this.CreateHandle(cp);
 	}
@@ -30,10 +30,10 @@ public class MyNativeWindow : NativeWindow
 		{
 			// Any close or destroy message, including the parent's teardown reaching this child,
 			// ends the application.
-			case 0x0002: // WM_DESTROY
-			case 0x0010: // WM_CLOSE
-			case 0x0012: // WM_QUIT
-			case 0x0082: // WM_NCDESTROY
+			case WM_MESSAGE.WM_DESTROY:
+			case WM_MESSAGE.WM_CLOSE:
+			case WM_MESSAGE.WM_QUIT:
+			case WM_MESSAGE.WM_NCDESTROY:
 				Application.Exit();
 				break;
 		}

@@ -165,16 +165,16 @@ namespace DRATATIA
 			//
 			// Mono's Application.Exit closes each form with WM_CLOSE, which arrives here again: from
 			// then on the default handling closes the window.
-			if ((m.Msg == 0x0082 || m.Msg == 0x0010 || m.Msg == 0x0012 || m.Msg == 0x0002) && !exiting)	//WM_NCDESTROY || WM_CLOSE || WM_QUIT || WM_DESTROY
+			if ((m.Msg == WM_MESSAGE.WM_NCDESTROY || m.Msg == WM_MESSAGE.WM_CLOSE || m.Msg == WM_MESSAGE.WM_QUIT || m.Msg == WM_MESSAGE.WM_DESTROY) && !exiting)
 			{
 				exiting = true;
 				System.Windows.Forms.Application.Exit();
 				return;
 			}
-			if (m.Msg == 0x0112)	//WM_SYSCOMMAND
+			if (m.Msg == WM_MESSAGE.WM_SYSCOMMAND)
 			{
 				// SC_SCREENSAVE は無効化
-				if ((int)m.WParam == 0xF140)
+				if ((int)m.WParam == WM_MESSAGE.SC_SCREENSAVE)
 				{
 					m.Result = (IntPtr)1;	//HANDLED
 					return;
