@@ -1351,10 +1351,10 @@ namespace DRATATIA
 				gc.pictureBoxSpecular.BackColor = binfo.specular.GetColor();	// Specular
 				// Stored values are converted back to slider units and clamped, so out-of-range
 				// saved data cannot throw.
-				gc.trackBarSpecularPower.Value = limit((int)Math.Round((double)binfo.specular_power),1,100);
-				gc.trackBarReflect.Value = limit((int)Math.Round((double)(binfo.reflect * 100)),0,100);
-				gc.trackBarRefract.Value = limit((int)Math.Round((double)(binfo.refract * 100)),0,100);
-				gc.trackBarRefractIndex.Value = limit((int)Math.Round((double)(binfo.refract_index * 10)),10,30);
+				gc.trackBarSpecularPower.Value = limit((int)Math.Round(binfo.specular_power),1,100);
+				gc.trackBarReflect.Value = limit((int)Math.Round(binfo.reflect * 100),0,100);
+				gc.trackBarRefract.Value = limit((int)Math.Round(binfo.refract * 100),0,100);
+				gc.trackBarRefractIndex.Value = limit((int)Math.Round(binfo.refract_index * 10),10,30);
 			}
 		}
 		private static int limit(int v, int min, int max)
@@ -1441,10 +1441,10 @@ namespace DRATATIA
 							i,
 							binfo.diffuse.GetColor(), 
 							binfo.specular.GetColor(),
-							limit((int)Math.Round((double)binfo.specular_power),1,100), 
-							limit((int)Math.Round((double)(binfo.reflect * 100)),0,100) * 0.01f, 
-							limit((int)Math.Round((double)(binfo.refract * 100)),0,100) * 0.01f,
-							limit((int)Math.Round((double)(binfo.refract_index * 10)),10,30) * 0.1f);
+							limit((int)Math.Round(binfo.specular_power),1,100), 
+							limit((int)Math.Round(binfo.reflect * 100),0,100) * 0.01f, 
+							limit((int)Math.Round(binfo.refract * 100),0,100) * 0.01f,
+							limit((int)Math.Round(binfo.refract_index * 10),10,30) * 0.1f);
 					}
 					scene.LoadFloorImage(device, 
 						(tabControlFloorImage.SelectedIndex == 1) ?
@@ -1722,13 +1722,13 @@ namespace DRATATIA
 							}
 						}
 					} finally {
-						if(stream != null) ((System.IDisposable)(stream)).Dispose();
+						if(stream != null) stream.Dispose();
 					}
 
 					// テクスチャのアンロック
 					texture.UnlockRectangle(0);
 				} finally {
-					if(texture != null) ((System.IDisposable)(texture)).Dispose();
+					if(texture != null) texture.Dispose();
 				}
 			}
 			catch(Exception) {
@@ -1892,7 +1892,7 @@ namespace DRATATIA
 								}
 							}
 						} finally {
-							if(stream != null) ((System.IDisposable)(stream)).Dispose();
+							if(stream != null) stream.Dispose();
 						}
 						// テクスチャのアンロック
 						texture.UnlockRectangle((Microsoft.DirectX.Direct3D.CubeMapFace)f, 0);
@@ -1906,7 +1906,7 @@ namespace DRATATIA
 						}
 					}
 				} finally {
-					if(texture != null) ((System.IDisposable)(texture)).Dispose();
+					if(texture != null) texture.Dispose();
 				}
 
 				// bmpの縮小画像
@@ -2100,10 +2100,10 @@ namespace DRATATIA
 			gc.pictureBoxSpecular.BackColor = preset.specular.GetColor();	// Specular
 			// Values are converted to slider units and clamped: reflect and refract 0-1 become
 			// 0-100, refract index 1.0-3.0 becomes 10-30.
-			gc.trackBarSpecularPower.Value = limit((int)Math.Round((double)preset.specular_power),1,100);
-			gc.trackBarReflect.Value = limit((int)Math.Round((double)(preset.reflect * 100)),0,100);
-			gc.trackBarRefract.Value = limit((int)Math.Round((double)(preset.refract * 100)),0,100);
-			gc.trackBarRefractIndex.Value = limit((int)Math.Round((double)(preset.refract_index * 10)),10,30);
+			gc.trackBarSpecularPower.Value = limit((int)Math.Round(preset.specular_power),1,100);
+			gc.trackBarReflect.Value = limit((int)Math.Round(preset.reflect * 100),0,100);
+			gc.trackBarRefract.Value = limit((int)Math.Round(preset.refract * 100),0,100);
+			gc.trackBarRefractIndex.Value = limit((int)Math.Round(preset.refract_index * 10),10,30);
 		}
 
 		private void SixImage_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
@@ -2128,7 +2128,7 @@ namespace DRATATIA
 					// 十分移動したら
 					if(xDiff > szDrag.Width || yDiff > szDrag.Height) {
 						// ドラッグ開始
-						((Control)SixImagePictureBoxList[index]).DoDragDrop(drag_index,
+						SixImagePictureBoxList[index].DoDragDrop(drag_index,
 							DragDropEffects.Move);
 					}
 				}

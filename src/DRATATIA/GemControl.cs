@@ -323,7 +323,7 @@ namespace DRATATIA
 		/// </summary>
 		private void trackBarSpecularPower_ValueChanged(object sender, System.EventArgs e)
 		{
-			labelSpecularPower.Text = ((int)trackBarSpecularPower.Value).ToString();
+			labelSpecularPower.Text = trackBarSpecularPower.Value.ToString();
 		}
 
 		/// <summary>
@@ -331,12 +331,12 @@ namespace DRATATIA
 		/// </summary>
 		private void trackBarReflect_ValueChanged(object sender, System.EventArgs e)
 		{
-			labelReflect.Text = ((int)trackBarReflect.Value).ToString()+"%";
+			labelReflect.Text = trackBarReflect.Value.ToString()+"%";
 		}
 
 		private void trackBarRefract_ValueChanged(object sender, System.EventArgs e)
 		{
-			labelRefract.Text = ((int)trackBarRefract.Value).ToString()+"%";
+			labelRefract.Text = trackBarRefract.Value.ToString()+"%";
 		}
 
 		private void trackBarRefractIndex_ValueChanged(object sender, System.EventArgs e)

@@ -651,7 +651,7 @@ namespace DRATATIA
                             device.Transform.Projection = Matrix.PerspectiveFovLH(3.141592653589793f / 2f, 1, 10f, 100000f);
 
                             device.SetRenderTarget(0, s);
-                            device.Clear(ClearFlags.Target | ClearFlags.ZBuffer, (int)0x00000000, 1, 0);
+                            device.Clear(ClearFlags.Target | ClearFlags.ZBuffer, 0x00000000, 1, 0);
                             DrawCheckerScene(device, p);
                         }
                         b.cube.GenerateMipSubLevels();
