@@ -48,8 +48,8 @@ namespace DRATATIA
 			Matrix T1 = Matrix.Translation(position);
 			// Angles are 16-bit fractions of a full turn: 0x4000 is 90 degrees, and masking with
 			// 0xffff wraps any int into one turn.
-			Matrix Ry = Matrix.RotationY(6.28318549f * (ry & 0xffff) / 65536f);
-			Matrix Rx = Matrix.RotationX(6.28318549f * (rx & 0xffff) / 65536f);
+			Matrix Ry = Matrix.RotationY((float)(Math.PI * 2) * (ry & 0xffff) / 65536f);
+			Matrix Rx = Matrix.RotationX((float)(Math.PI * 2) * (rx & 0xffff) / 65536f);
 			Matrix D = Matrix.Translation(0, 0, -distance);
 			// The camera sits distance units back along its own -Z, is rotated about X then Y,
 			// then moved to position, orbiting the point at position.
@@ -58,8 +58,8 @@ namespace DRATATIA
 
 		public Matrix get_rot_matrix()
 		{
-			Matrix Ry = Matrix.RotationY(6.28318549f * (ry & 0xffff) / 65536f);
-			Matrix Rx = Matrix.RotationX(6.28318549f * (rx & 0xffff) / 65536f);
+			Matrix Ry = Matrix.RotationY((float)(Math.PI * 2) * (ry & 0xffff) / 65536f);
+			Matrix Rx = Matrix.RotationX((float)(Math.PI * 2) * (rx & 0xffff) / 65536f);
 			return Rx * Ry;
 		}
 

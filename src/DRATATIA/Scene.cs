@@ -648,7 +648,7 @@ namespace DRATATIA
                             Matrix cm = Matrix.LookAtRH(new Vector3(0f, 0f, 0f), hsi, vsi);
                             cm.Invert();
                             device.Transform.View = Matrix.Translation(-b.position) * cm;
-                            device.Transform.Projection = Matrix.PerspectiveFovLH(3.141592653589793f / 2f, 1, 10f, 100000f);
+                            device.Transform.Projection = Matrix.PerspectiveFovLH((float)Math.PI / 2f, 1, 10f, 100000f);
 
                             device.SetRenderTarget(0, s);
                             device.Clear(ClearFlags.Target | ClearFlags.ZBuffer, 0x00000000, 1, 0);
