@@ -1808,7 +1808,7 @@ namespace DRATATIA
 			}
 		}
 
-		private void textBoxCubeFile_TextChanged(object _sender, System.EventArgs _e)
+		private void textBoxCubeFile_TextChanged(object sender, System.EventArgs e)
 		{
 			Microsoft.DirectX.Direct3D.Device dev = null;
 			toolTip1.SetToolTip(pictureBoxCubeMap, textBoxCubeFile.Text);
@@ -2057,9 +2057,9 @@ namespace DRATATIA
 				// swapped and the TextChanged handlers refresh both thumbnails.
 				if(drop_index == drag_index) return;
 				// 画像ファイル名を入れ替える。
-				string _s = SixImageTextBoxList[drag_index].Text;
+				string dragged_name = SixImageTextBoxList[drag_index].Text;
 				SixImageTextBoxList[drag_index].Text = SixImageTextBoxList[drop_index].Text;
-				SixImageTextBoxList[drop_index].Text = _s;
+				SixImageTextBoxList[drop_index].Text = dragged_name;
 				// The six-image list is reloaded directly here, regardless of which background tab
 				// is selected.
 				this.scene.LoadCubeImage(device, new string[6] {

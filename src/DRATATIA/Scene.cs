@@ -215,15 +215,14 @@ namespace DRATATIA
             {
                 Stream strm = Assembly.GetExecutingAssembly().GetManifestResourceStream("DRATATIA.BasicHLSL.fxe");
                 StreamReader sr = new StreamReader(strm, Encoding.ASCII);
-                string s_encripted = sr.ReadToEnd();
+                string s_encrypted = sr.ReadToEnd();
                 sr.Close();
                 strm.Close();
-                string s = DecryptString(s_encripted, "EFFECT_KEY_PLACEHOLDER");
+                string s = DecryptString(s_encrypted, "EFFECT_KEY_PLACEHOLDER");
                 basicEffect = Effect.FromString(device, s, null, null, ShaderFlags.None, null, out err);
             }
             catch (Exception)
             {
-                string s = err;
                 Environment.Exit(-1);
             }
 
@@ -878,13 +877,11 @@ namespace DRATATIA
         {
             float rot = (float)(2 * Math.PI * (light_dir & 65535) / 65536);
             Vector3 lightdir = Vector3.TransformNormal(new Vector3(0f, 1f, 0f), Matrix.RotationX((float)(Math.PI / 4)) * Matrix.RotationY(rot));
-            Vector4 l4 = new Vector4(lightdir.X, lightdir.Y, lightdir.Z, 1f);
-            basicEffect.SetValue(hLightDir, l4);
+            basicEffect.SetValue(hLightDir, new Vector4(lightdir.X, lightdir.Y, lightdir.Z, 1f));
 
             Matrix m = device.Transform.View;
             m.Invert();
-            Vector4 cp = new Vector4(m.M41, m.M42, m.M43, 1.0f);
-            basicEffect.SetValue(hCampos, cp);
+            basicEffect.SetValue(hCampos, new Vector4(m.M41, m.M42, m.M43, 1.0f));
 
             DrawCheckerScene(device, -1);
         }
